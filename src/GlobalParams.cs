@@ -289,8 +289,7 @@ namespace com.bratanix
             SaveValue("WayOfDisplaying", (int)(byte)Wod);
             SaveValue("ScreenFont", (int)(byte)Font);
             SaveValue("ScreenBrightness", (int)(byte)Brightness);
-            // Colour is passed as the enum, unlike the other three which are passed as int.
-            SaveValue("ScreenColor", Color);
+            SaveValue("ScreenColor", (int)(byte)Color);
         }
 
         public override void Load()

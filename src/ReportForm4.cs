@@ -33,6 +33,7 @@ namespace com.bratanix {
 
       public ReportForm4(string title, WebIOParams[] wprm) {
          InitializeComponent();
+         Text = title;
 
          Areas.Items.Clear();
          foreach (WebIOParams prm in wprm)

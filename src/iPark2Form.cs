@@ -540,6 +540,7 @@ namespace com.bratanix
 			frm.ShowDialog();
 			frm.Close();
 			frm.Dispose();
+			holidaytbl = null;
 		}
 
 		private void Report7(string title, int type, WebIOParams[] wprm)
@@ -668,8 +669,8 @@ namespace com.bratanix
 				new XElement("period2to", rfrm6.GetDate(2, false).ToShortDateString()));
 			if (rfrm6.Period3Active) {
 				header.Add(
-					new XElement("period3from", rfrm6.GetDate(3, true)),
-					new XElement("period3to", rfrm6.GetDate(3, false)));
+					new XElement("period3from", rfrm6.GetDate(3, true).ToShortDateString()),
+					new XElement("period3to", rfrm6.GetDate(3, false).ToShortDateString()));
 			}
 			header.Add(
 				new XElement("timefrom", (DateTime.Today + rfrm6.From).ToString("HH:mm")),
