@@ -763,7 +763,6 @@ namespace com.bratanix
 			foreach (XElement area in areas)
 				header.Add(area);
 			XElement body = new XElement("body");
-			int[,,] counts = new int[WEBIO_COUNT, 24, 3];
 			int[,] sums = new int[24, 3];
 			int days = 0;
 			DateTime first = new DateTime(rfrm5.Year, rfrm5.Month, 1);
@@ -778,6 +777,7 @@ namespace com.bratanix
 					continue;
 				}
 				days++;
+				int[,,] counts = new int[WEBIO_COUNT, 24, 3];
 				foreach (int i in rfrm5.SelectedAreas) {
 					DateTime from = day.Date + rfrm5.From;
 					DateTime to = day.Date + rfrm5.To;

@@ -250,6 +250,7 @@ namespace com.bratanix.Tests
             string file = Path.Combine(OutDir, string.Format("report{0}.xml", n));
             if (File.Exists(file)) File.Delete(file);
             T dlg = OpenDialog<T>(menuitem);
+            string caption = OnUI(() => dlg.Text);
             OnUI(() => {
                 fill(dlg);
                 Field<Button>(dlg, "button1").PerformClick();
@@ -258,6 +259,8 @@ namespace com.bratanix.Tests
             OnUI(() => {
                 foreach (WebBrowserForm f in Application.OpenForms.OfType<WebBrowserForm>().ToArray()) f.Close();
             });
+            // The dialog's caption is the menu path, e.g. "Αναφορές - Επισκεψιμότητα - Διάγραμμα".
+            Assert.StartsWith("Αναφορές - ", caption);
             return XDocument.Load(file);
         }
 
