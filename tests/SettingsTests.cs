@@ -18,6 +18,9 @@ namespace com.bratanix.Tests
             this.app = app;
         }
 
+        /// <summary>
+        /// An area saved as ParamForm saves it, through a copy, comes back whole, its count too.
+        /// </summary>
         [Fact]
         public void AreaSettingsComeBackAfterRestart()
         {
@@ -32,7 +35,9 @@ namespace com.bratanix.Tests
             w.Gates[3].Group = 4;
             w.Gates[5].Countable = false;
             w.In2Out[11] = 4;
-            w.Save();
+            w.Counter = 12;
+            // ParamForm saves a copy.
+            ((WebIOParams)w.Clone()).Save();
 
             WebIOParams r = new WebIOParams(30, "test\\area");
             r.Load();
@@ -47,6 +52,7 @@ namespace com.bratanix.Tests
             Assert.True(r.Gates[3].Countable);
             Assert.False(r.Gates[5].Countable);
             Assert.Equal(w.In2Out, r.In2Out);
+            Assert.Equal(12, r.Counter);
         }
 
         /// <summary>
