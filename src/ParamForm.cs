@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace com.bratanix
 {
     /// <summary>
-    /// Edits a copy of a parameter object in a PropertyGrid. OK saves the copy and hands it back;
-    /// Cancel leaves the object as it was.
+    /// Edits a parameter object in place in a PropertyGrid, so the program runs on the new values
+    /// at once. OK saves the object; Cancel reloads it from the registry.
     /// </summary>
     public class ParamForm : Form
     {
@@ -21,15 +21,13 @@ namespace com.bratanix
 
         public static void Show(ref ParamsBase prm)
         {
-            ParamsBase copy = prm.Clone() as ParamsBase;
             using (ParamForm frm = new ParamForm())
             {
                 frm.Text = prm.ToString();
-                frm.grid.SelectedObject = copy;
-                if (frm.ShowDialog() != DialogResult.OK) return;
+                frm.grid.SelectedObject = prm;
+                if (frm.ShowDialog() == DialogResult.OK) prm.Save();
+                else prm.Load();
             }
-            copy.Save();
-            prm = copy;
         }
 
         private void InitializeComponent()

@@ -174,6 +174,10 @@ namespace com.bratanix
         /// </summary>
         private void manual_Click(object sender, EventArgs e)
         {
+            // Mono's NumericUpDown may not have taken the typed text yet, so the panel takes it first.
+            int typed;
+            if (int.TryParse(quantity.Text, out typed))
+                quantity.Value = Math.Max(quantity.Minimum, Math.Min(quantity.Maximum, typed));
             int qua = (int)quantity.Value;
             bool entrance = sender == inButton;
             p.Counter += entrance ? qua : -qua;

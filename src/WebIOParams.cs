@@ -271,8 +271,6 @@ namespace com.bratanix
             for (int i = 0; i < WebIOParams.INPUTS_PER_DEVICE; i++)
                 si.In2Out[i] = this.In2Out[i];
             si.ScreenID = ScreenID;
-            // The count goes with the copy, which ParamForm saves in place of this instance.
-            si.m_counter = m_counter;
             return si;
         }
 

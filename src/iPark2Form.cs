@@ -778,6 +778,7 @@ namespace com.bratanix
 				}
 				days++;
 				int[,,] counts = new int[WEBIO_COUNT, 24, 3];
+				PrepareReports(rfrm5.SelectedAreas, day.Date + rfrm5.From, day.Date + rfrm5.To);
 				foreach (int i in rfrm5.SelectedAreas) {
 					DateTime from = day.Date + rfrm5.From;
 					DateTime to = day.Date + rfrm5.To;
@@ -843,6 +844,7 @@ namespace com.bratanix
 			doc.Save(outfile);
 			ProcessXML35(outfile, outfile);
 			if (type == 9999) ExportXML("report5.xml", outfile); else ShowReport(Text, outfile);
+			ClearAutoRecords();
 		}
 
 		private void Report4(string title, int type, WebIOParams[] wprm)

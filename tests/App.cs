@@ -22,7 +22,7 @@ namespace com.bratanix.Tests
     /// <summary>
     /// Starts the program as Program.Main does, on a UI thread of its own, beside the I/O unit
     /// stand-in (on TestPort) and a pty pair for the sign, and answers every message box, keeping
-    /// its text. The test host's HOME (registry and database) is emptied first.
+    /// its text. The program's own registry key and database folder are removed first.
     /// </summary>
     public class App : IDisposable
     {
@@ -39,9 +39,9 @@ namespace com.bratanix.Tests
 
         public App()
         {
-            string home = Environment.GetEnvironmentVariable("HOME");
-            foreach (string d in new[] { ".mono", ".config" })
-                if (Directory.Exists(Path.Combine(home, d))) Directory.Delete(Path.Combine(home, d), true);
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BrataNix");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree("Software\\BrataNix", false);
             Configure();
             // A killed socat leaves its links behind.
             File.Delete(SignPort);

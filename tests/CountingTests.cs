@@ -109,8 +109,10 @@ namespace com.bratanix.Tests
             WebIOParams area = App.Area(2);
             int before = area.Counter;
             WebIOPanel panel = area.Control;
+            // Typed into the box, with the button pressed at once.
+            TextBox typed = app.OnUI(() => App.Field<NumericUpDown>(panel, "quantity").Controls.OfType<TextBox>().Single());
             app.OnUI(() => {
-                App.Field<NumericUpDown>(panel, "quantity").Value = 3;
+                typed.Text = "3";
                 App.Field<Button>(panel, "inButton").PerformClick();
             });
             Assert.Equal(before + 3, area.Counter);
@@ -118,11 +120,14 @@ namespace com.bratanix.Tests
             DataRow row = LastRow(2);
             Assert.Equal(new object[] { 0, 0, 1, 0, 3, before + 3 },
                 new[] { "SENSORID", "GATEIDX", "GATECNT", "EVTYPE", "EVQUA", "BALANCE" }.Select(c => (object)Convert.ToInt32(row[c])));
-            app.OnUI(() => App.Field<Button>(panel, "outButton").PerformClick());
-            Assert.Equal(before, area.Counter);
+            app.OnUI(() => {
+                typed.Text = "2";
+                App.Field<Button>(panel, "outButton").PerformClick();
+            });
+            Assert.Equal(before + 1, area.Counter);
             row = LastRow(2);
-            Assert.Equal(1, Convert.ToInt32(row["EVTYPE"]));
-            Assert.Equal(before, Convert.ToInt32(row["BALANCE"]));
+            Assert.Equal(new object[] { 1, 2, before + 1 },
+                new[] { "EVTYPE", "EVQUA", "BALANCE" }.Select(c => (object)Convert.ToInt32(row[c])));
         }
 
         /// <summary>

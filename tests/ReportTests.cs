@@ -213,8 +213,8 @@ namespace com.bratanix.Tests
         }
 
         // Report 5 takes the chosen weekday of the month, hour by hour: each day's areas summed
-        // into one record, "out" rebuilt from the previous hour of the same day (a day's first hour
-        // keeps its own). The totals add each day's figures; the averages divide them by the
+        // into one record, an hour without a row of an area taking its last balance (AUTO row), "out"
+        // rebuilt from the previous hour of the same day (a day's first hour keeps its own). The totals add each day's figures; the averages divide them by the
         // number of such days, rounded half up.
         [Fact]
         public void Report5ShowsTheChosenWeekdayHoursAndAverages()
@@ -229,6 +229,7 @@ namespace com.bratanix.Tests
             Log("2018-06-12 10:50", 1, Out, 5, 0);
             Log("2018-06-12 09:50", 2, In, 1, 1);
             Log("2018-06-12 10:30", 2, Out, 1, 0);
+            Log("2018-06-19 09:15", 1, In, 4, 4);
             Log("2018-06-26 08:59", 1, In, 9, 9);
             Log("2018-06-26 09:00", 1, In, 1, 10);
             Log("2018-06-26 10:59", 1, Out, 1, 9);
@@ -250,16 +251,16 @@ namespace com.bratanix.Tests
             Assert.Equal(new[] { 1, 1, 6 }, at(5, 10));
             Assert.Equal(new[] { 4, 0, 4 }, at(12, 9));
             Assert.Equal(new[] { 2, 6, 0 }, at(12, 10));
-            Assert.Equal(new[] { 0, 0, 0 }, at(19, 9));
-            Assert.Equal(new[] { 0, 0, 0 }, at(19, 10));
+            Assert.Equal(new[] { 4, 0, 4 }, at(19, 9));
+            Assert.Equal(new[] { 0, 0, 4 }, at(19, 10));
             Assert.Equal(new[] { 1, 0, 10 }, at(26, 9));
             Assert.Equal(new[] { 0, 1, 9 }, at(26, 10));
             XElement[] totals = doc.Root.Element("body").Elements("total").ToArray();
             Assert.Equal(new[] { "09:00-09:59", "10:00-10:59" }, totals.Select(t => (string)t.Element("time")));
             Func<XElement, int[]> sums = t => t.Element("timerecord").Elements().Select(e => (int)e).ToArray();
-            // 09: in 6+4+0+1, left 6+4+0+10; 10: in 1+2, out 1+6+0+1, left 6+0+0+9; over 4 days.
-            Assert.Equal(new[] { 11, 0, 20, 3, 0, 5 }, sums(totals[0]));
-            Assert.Equal(new[] { 3, 8, 15, 1, 2, 4 }, sums(totals[1]));
+            // 09: in 6+4+4+1, left 6+4+4+10; 10: in 1+2, out 1+6+0+1, left 6+0+4+9; over 4 days.
+            Assert.Equal(new[] { 15, 0, 24, 4, 0, 6 }, sums(totals[0]));
+            Assert.Equal(new[] { 3, 8, 19, 1, 2, 5 }, sums(totals[1]));
         }
 
         // Report 6 gives per period a row per checked weekday (chosen areas, daily window), and

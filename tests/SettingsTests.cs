@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
@@ -19,7 +20,7 @@ namespace com.bratanix.Tests
         }
 
         /// <summary>
-        /// An area saved as ParamForm saves it, through a copy, comes back whole, its count too.
+        /// An area saved as ParamForm saves it comes back whole, its count too.
         /// </summary>
         [Fact]
         public void AreaSettingsComeBackAfterRestart()
@@ -36,8 +37,7 @@ namespace com.bratanix.Tests
             w.Gates[5].Countable = false;
             w.In2Out[11] = 4;
             w.Counter = 12;
-            // ParamForm saves a copy.
-            ((WebIOParams)w.Clone()).Save();
+            w.Save();
 
             WebIOParams r = new WebIOParams(30, "test\\area");
             r.Load();
@@ -138,19 +138,49 @@ namespace com.bratanix.Tests
         }
 
         /// <summary>
-        /// File > Parameters: OK saves the edited copy; Cancel leaves the settings as they were.
+        /// Opens a File > Parameters dialog, edits the object it shows and closes it with the button.
+        /// </summary>
+        void EditParams(ToolStripItem item, Action<ParamsBase> edit, string button)
+        {
+            ParamForm frm = app.OpenDialog<ParamForm>(item);
+            app.OnUI(() => {
+                edit((ParamsBase)App.Field<PropertyGrid>(frm, "grid").SelectedObject);
+                App.Field<Button>(frm, button).PerformClick();
+            });
+            App.WaitFor(() => app.OnUI(() => !frm.Visible));
+        }
+
+        /// <summary>
+        /// File > Parameters edits the settings the program runs on: after OK area 1 counts with its
+        /// new In2Out at once, and the dialog opened again shows what was saved; Cancel takes the
+        /// saved values back.
         /// </summary>
         [Fact]
-        public void ParamFormSavesOnOkOnly()
+        public void ParamFormEditsTheRunningSettings()
         {
-            foreach (int baud in new[] { 4800, 2400 }) {
-                ParamForm frm = app.OpenDialog<ParamForm>("GeneralParamsToolStripMenuItem");
-                app.OnUI(() => {
-                    ((GlobalParams)App.Field<PropertyGrid>(frm, "grid").SelectedObject).SerialBaud = baud;
-                    App.Field<Button>(frm, baud == 4800 ? "okButton" : "cancelButton").PerformClick();
-                });
-                App.WaitFor(() => app.OnUI(() => !frm.Visible));
-            }
+            WebIOParams area = App.Area(1);
+            ToolStripItem item = App.Field<ToolStripMenuItem>(app.Form, "οToolStripMenuItem").DropDownItems[1];
+            int[] map = (int[])area.In2Out.Clone();
+            map[5] = 1;
+            EditParams(item, p => ((WebIOParams)p).In2Out = map, "okButton");
+            int before = area.Counter;
+            app.UnitInput("on 5");
+            App.WaitFor(() => area.Counter == before + 1);
+            app.UnitInput("off 5");
+            EditParams(item, p => {
+                Assert.Equal(1, ((WebIOParams)p).In2Out[5]);
+                ((WebIOParams)p).Capacity = 5;
+            }, "cancelButton");
+            Assert.Equal(50, area.Capacity);
+            Assert.Equal(string.Format("{0} / 50", area.Counter), app.OnUI(() => App.Field<Label>(area.Control, "counter").Text));
+
+            ToolStripItem general = App.Field<ToolStripItem>(app.Form, "GeneralParamsToolStripMenuItem");
+            EditParams(general, p => ((GlobalParams)p).SerialBaud = 4800, "okButton");
+            EditParams(general, p => {
+                Assert.Equal(4800, ((GlobalParams)p).SerialBaud);
+                ((GlobalParams)p).SerialBaud = 2400;
+            }, "cancelButton");
+            Assert.Equal(4800, App.Field<GlobalParams>(app.Form, "gprm").SerialBaud);
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\BrataNix\\iPark2"))
                 Assert.Equal(4800, key.GetValue("SerialBaud"));
         }
