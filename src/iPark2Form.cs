@@ -778,10 +778,10 @@ namespace com.bratanix
 				}
 				days++;
 				int[,,] counts = new int[WEBIO_COUNT, 24, 3];
-				PrepareReports(rfrm5.SelectedAreas, day.Date + rfrm5.From, day.Date + rfrm5.To);
+				DateTime from = day.Date + rfrm5.From;
+				DateTime to = day.Date + rfrm5.To;
+				PrepareReports(rfrm5.SelectedAreas, from, to);
 				foreach (int i in rfrm5.SelectedAreas) {
-					DateTime from = day.Date + rfrm5.From;
-					DateTime to = day.Date + rfrm5.To;
 					prm["AREAID"].Value = i + 1;
 					prm["LOGDATETIME_FROM"].Value = from;
 					prm["LOGDATETIME_TO"].Value = to;
