@@ -154,8 +154,7 @@ namespace com.bratanix
         private void SetGate(WebIOParams.Gate g)
         {
             this.g = g;
-            // g.Name is read before the null check on the next line, so a null gate throws here.
-            label.Text =g.Name;
+            label.Text =g!=null ? g.Name : string.Empty;
             this.Enabled = g!=null && g.Group != 0;
             if(!this.Enabled) toolStripButton3.Checked = false;
         }

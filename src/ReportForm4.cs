@@ -312,6 +312,7 @@ namespace com.bratanix {
           // 
           // YearCombo
           // 
+          YearCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
           YearCombo.FormattingEnabled = true;
           YearCombo.Items.AddRange(new object[] {
             "2012",

@@ -16,8 +16,7 @@ namespace com.bratanix
             this.idx = idx;
             if (idx < 0) throw new Exception("Invalid index");
             // This registers the instance under DisplayIndex (idx+1), and a later instance with
-            // the same idx replaces it. Clone also calls this constructor, so a clone takes over
-            // the registry slot.
+            // the same idx replaces it. Clone gives the slot back to the original.
             WebIOParams.List[DisplayIndex] = this;
             m_ip = IPAddress.Parse("127.0.0.1");
             for (int i = 0; i < 2; i++)
@@ -256,6 +255,7 @@ namespace com.bratanix
         public override object Clone()
         {
             WebIOParams si = new WebIOParams(idx, RegistryString);
+            WebIOParams.List[DisplayIndex] = this;
             si.RoomName = RoomName;
             // The clone gets its own IPAddress built from the address bytes, so it does not share
             // the original's object.

@@ -203,18 +203,22 @@ namespace com.bratanix
 		{
 			SQLiteCommand cmd = Sql.InsertLogRecord;
 			SQLiteParameterCollection prm = cmd.Parameters;
-			prm["LOGDATETIME"].Value = DateTime.Now.ToLocalTime();
-			prm["AREAID"].Value = wprm.DisplayIndex;
-			prm["SENSORID"].Value = iidx;
-			prm["GATEIDX"].Value = g == null ? 0 : g.Index;
-			prm["GATECNT"].Value = g == null ? 1 : (g.Countable ? 1 : 0);
-			prm["EVTYPE"].Value = entrance ? 0 : 1;
-			prm["EVQUA"].Value = qua;
-			prm["BALANCE"].Value = wprm.Counter;
-			prm["COMMENT"].Value = DBNull.Value;
-			try {
-				if (cmd.ExecuteNonQuery() <= 0) throw new Exception();
-			} catch {
+			// The polling threads and the UI thread share this command, so its parameters are
+			// set and run under its lock.
+			lock (cmd) {
+				prm["LOGDATETIME"].Value = DateTime.Now.ToLocalTime();
+				prm["AREAID"].Value = wprm.DisplayIndex;
+				prm["SENSORID"].Value = iidx;
+				prm["GATEIDX"].Value = g == null ? 0 : g.Index;
+				prm["GATECNT"].Value = g == null ? 1 : (g.Countable ? 1 : 0);
+				prm["EVTYPE"].Value = entrance ? 0 : 1;
+				prm["EVQUA"].Value = qua;
+				prm["BALANCE"].Value = wprm.Counter;
+				prm["COMMENT"].Value = DBNull.Value;
+				try {
+					if (cmd.ExecuteNonQuery() <= 0) throw new Exception();
+				} catch {
+				}
 			}
 		}
 
@@ -790,9 +794,11 @@ namespace com.bratanix
 					da.Fill(tbl);
 					foreach (DataRow dr in tbl.Rows) {
 						DateTime dt = Convert.ToDateTime(dr["LOGDATETIME"]);
-						counts[i, dt.Hour, Convert.ToInt32(dr["EVTYPE"])] += Convert.ToInt32(dr["EVQUA"]);
+						if (Convert.ToInt32(dr["GATECNT"]) != 0)
+							counts[i, dt.Hour, Convert.ToInt32(dr["EVTYPE"])] += Convert.ToInt32(dr["EVQUA"]);
 						// Slot 2 holds the balance of the last row seen in that hour, not a sum.
-						// Slots 0 and 1 add up the quantities for entrances and exits.
+						// Slots 0 and 1 add up the quantities for entrances and exits from
+						// countable gates.
 						counts[i, dt.Hour, 2] = Convert.ToInt32(dr["BALANCE"]);
 					}
 				}
@@ -1043,18 +1049,20 @@ namespace com.bratanix
 						// If no earlier record exists, the balance starts at 0.
 						if (tbl.Rows.Count < 1) balance = 0; else balance = Convert.ToInt32(tbl.Rows[0]["BALANCE"]);
 						prm = insert.Parameters;
-						prm["LOGDATETIME"].Value = hour;
-						prm["AREAID"].Value = areaid;
-						prm["SENSORID"].Value = 0;
-						prm["GATEIDX"].Value = 0;
-						prm["GATECNT"].Value = 1;
-						prm["EVTYPE"].Value = 0;
-						prm["EVQUA"].Value = 0;
-						prm["BALANCE"].Value = balance;
-						prm["COMMENT"].Value = "AUTO";
-						try {
-							insert.ExecuteNonQuery();
-						} catch {
+						lock (insert) {
+							prm["LOGDATETIME"].Value = hour;
+							prm["AREAID"].Value = areaid;
+							prm["SENSORID"].Value = 0;
+							prm["GATEIDX"].Value = 0;
+							prm["GATECNT"].Value = 1;
+							prm["EVTYPE"].Value = 0;
+							prm["EVQUA"].Value = 0;
+							prm["BALANCE"].Value = balance;
+							prm["COMMENT"].Value = "AUTO";
+							try {
+								insert.ExecuteNonQuery();
+							} catch {
+							}
 						}
 					}
 					// This steps to the start of the next hour. At hour 23 the TimeSpan is 24 h,

@@ -131,6 +131,28 @@ namespace com.bratanix.Tests
         }
 
         /// <summary>
+        /// Two areas' polling threads log at the same time through the one insert command; each
+        /// row keeps its own area's values.
+        /// </summary>
+        [Fact]
+        public void MovementsLoggedAtOnceKeepTheirOwnValues()
+        {
+            Thread[] threads = new[] { 4, 5 }.Select(a => new Thread(() => {
+                for (int n = 0; n < 200; n++)
+                    App.Call(app.Form, "UpdateDB", a * 10, null, a == 4, a, App.Area(a));
+            })).ToArray();
+            foreach (Thread t in threads) t.Start();
+            foreach (Thread t in threads) t.Join();
+            DataTable rows = app.Query("SELECT AREAID, SENSORID, EVTYPE, EVQUA FROM LOG WHERE SENSORID IN (40, 50)");
+            Assert.Equal(400, rows.Rows.Count);
+            foreach (DataRow r in rows.Rows) {
+                int a = Convert.ToInt32(r["AREAID"]);
+                Assert.Equal(new[] { a * 10, a == 4 ? 0 : 1, a }, new[] { "SENSORID", "EVTYPE", "EVQUA" }.Select(c => Convert.ToInt32(r[c])));
+            }
+            app.Query("DELETE FROM LOG WHERE SENSORID IN (40, 50)");
+        }
+
+        /// <summary>
         /// Process turns the reply's hex digits into inputs (the last digit holds inputs 0-3) and
         /// raises the event only for inputs that changed; a digit that is not hex leaves its four
         /// inputs as they were, and a reply that is not an input reply changes nothing.
