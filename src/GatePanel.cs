@@ -15,9 +15,9 @@ namespace com.bratanix
     {
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.ToolStrip ts2;
-        private System.Windows.Forms.ToolStripButton toolStripButton1;
-        private System.Windows.Forms.ToolStripButton toolStripButton2;
-        private System.Windows.Forms.ToolStripButton toolStripButton3;
+        private System.Windows.Forms.ToolStripButton openButton;
+        private System.Windows.Forms.ToolStripButton closeButton;
+        private System.Windows.Forms.ToolStripButton lockButton;
         private System.Windows.Forms.ToolStrip ts1;
         private System.Windows.Forms.ToolStripLabel label;
 
@@ -48,9 +48,9 @@ namespace com.bratanix
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(GatePanel));
             this.panel1 = new System.Windows.Forms.Panel();
             this.ts2 = new System.Windows.Forms.ToolStrip();
-            this.toolStripButton1 = new System.Windows.Forms.ToolStripButton();
-            this.toolStripButton2 = new System.Windows.Forms.ToolStripButton();
-            this.toolStripButton3 = new System.Windows.Forms.ToolStripButton();
+            this.openButton = new System.Windows.Forms.ToolStripButton();
+            this.closeButton = new System.Windows.Forms.ToolStripButton();
+            this.lockButton = new System.Windows.Forms.ToolStripButton();
             this.ts1 = new System.Windows.Forms.ToolStrip();
             this.label = new System.Windows.Forms.ToolStripLabel();
             this.panel1.SuspendLayout();
@@ -72,47 +72,47 @@ namespace com.bratanix
             // 
             this.ts2.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
             this.ts2.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.toolStripButton1,
-                this.toolStripButton2,
-                this.toolStripButton3});
+                this.openButton,
+                this.closeButton,
+                this.lockButton});
             this.ts2.Location = new System.Drawing.Point(0, 25);
             this.ts2.Name = "ts2";
             this.ts2.Size = new System.Drawing.Size(125, 25);
             this.ts2.TabIndex = 4;
             this.ts2.Text = "toolStrip2";
             // 
-            // toolStripButton1
+            // openButton
             // 
-            this.toolStripButton1.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.toolStripButton1.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton1.Image")));
-            this.toolStripButton1.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton1.Name = "toolStripButton1";
-            this.toolStripButton1.Size = new System.Drawing.Size(40, 22);
-            this.toolStripButton1.Text = "Open";
-            this.toolStripButton1.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.openButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.openButton.Image = ((System.Drawing.Image)(resources.GetObject("openButton.Image")));
+            this.openButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.openButton.Name = "openButton";
+            this.openButton.Size = new System.Drawing.Size(40, 22);
+            this.openButton.Text = "Open";
+            this.openButton.Click += new System.EventHandler(this.GateButton_Click);
             // 
-            // toolStripButton2
+            // closeButton
             // 
-            this.toolStripButton2.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.toolStripButton2.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton2.Image")));
-            this.toolStripButton2.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton2.Name = "toolStripButton2";
-            this.toolStripButton2.Size = new System.Drawing.Size(40, 22);
-            this.toolStripButton2.Text = "Close";
-            this.toolStripButton2.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.closeButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.closeButton.Image = ((System.Drawing.Image)(resources.GetObject("closeButton.Image")));
+            this.closeButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.closeButton.Name = "closeButton";
+            this.closeButton.Size = new System.Drawing.Size(40, 22);
+            this.closeButton.Text = "Close";
+            this.closeButton.Click += new System.EventHandler(this.GateButton_Click);
             // 
-            // toolStripButton3
+            // lockButton
             // 
-            this.toolStripButton3.Checked = true;
-            this.toolStripButton3.CheckOnClick = true;
-            this.toolStripButton3.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.toolStripButton3.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
-            this.toolStripButton3.Image = ((System.Drawing.Image)(resources.GetObject("toolStripButton3.Image")));
-            this.toolStripButton3.ImageTransparentColor = System.Drawing.Color.Magenta;
-            this.toolStripButton3.Name = "toolStripButton3";
-            this.toolStripButton3.Size = new System.Drawing.Size(36, 19);
-            this.toolStripButton3.Text = "Lock";
-            this.toolStripButton3.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.lockButton.Checked = true;
+            this.lockButton.CheckOnClick = true;
+            this.lockButton.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.lockButton.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
+            this.lockButton.Image = ((System.Drawing.Image)(resources.GetObject("lockButton.Image")));
+            this.lockButton.ImageTransparentColor = System.Drawing.Color.Magenta;
+            this.lockButton.Name = "lockButton";
+            this.lockButton.Size = new System.Drawing.Size(36, 19);
+            this.lockButton.Text = "Lock";
+            this.lockButton.Click += new System.EventHandler(this.GateButton_Click);
             // 
             // ts1
             // 
@@ -156,7 +156,7 @@ namespace com.bratanix
             this.g = g;
             label.Text =g!=null ? g.Name : string.Empty;
             this.Enabled = g!=null && g.Group != 0;
-            if(!this.Enabled) toolStripButton3.Checked = false;
+            if(!this.Enabled) lockButton.Checked = false;
         }
         public WebIOParams.Gate Gate
         {
@@ -165,7 +165,7 @@ namespace com.bratanix
                 return this.g;
             }
         }
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void GateButton_Click(object sender, EventArgs e)
         {
             if (p == null) return;
             if (g == null || g.Group == 0) return;
@@ -173,18 +173,18 @@ namespace com.bratanix
             // 1 uses bits 0-2, group 4 uses bits 9-11.
             int bit = (g.Group - 1) * 3;
             bool state = true;
-            if (sender == toolStripButton2) bit++;
+            if (sender == closeButton) bit++;
             else
             {
-                if (sender == toolStripButton3) bit += 2;
+                if (sender == lockButton) bit += 2;
             }
             // Lock is a latched output that follows the button's check state, while Open and Close
             // are pulses that last RelayTimeout milliseconds.
-            if (sender == toolStripButton3)
+            if (sender == lockButton)
             {
                 // CheckOnClick has already toggled Checked before this handler runs, so the bit is
                 // driven to the inverse of the new check state.
-                state = !toolStripButton3.Checked;
+                state = !lockButton.Checked;
                 p.SetOutBit(bit, state);
             }
             else
@@ -213,14 +213,14 @@ namespace com.bratanix
         /// </summary>
         public void Open()
         {
-            if(pclick==null) pclick=new PerformClickDelegate(toolStripButton1.PerformClick);
+            if(pclick==null) pclick=new PerformClickDelegate(openButton.PerformClick);
             this.Invoke(pclick);
         }
 
         PerformClickDelegate lockclick;
         public void PressLock()
         {
-           if(lockclick==null) lockclick=new PerformClickDelegate(toolStripButton3.PerformClick);
+           if(lockclick==null) lockclick=new PerformClickDelegate(lockButton.PerformClick);
            this.Invoke(lockclick);
         }
     }

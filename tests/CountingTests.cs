@@ -92,9 +92,9 @@ namespace com.bratanix.Tests
             Assert.True(app.OnUI(() => exit.Enabled));
             app.TakeOutputs();
             // Close is a pulse on group 2's second bit; Lock latches its third bit.
-            app.OnUI(() => App.Field<ToolStripButton>(exit, "toolStripButton2").PerformClick());
+            app.OnUI(() => App.Field<ToolStripButton>(exit, "closeButton").PerformClick());
             Assert.Equal(new[] { "0010", "0000" }, OutputPulse());
-            ToolStripButton lockButton = App.Field<ToolStripButton>(exit, "toolStripButton3");
+            ToolStripButton lockButton = App.Field<ToolStripButton>(exit, "lockButton");
             app.OnUI(() => lockButton.PerformClick());
             App.WaitFor(() => app.TakeOutputs().Contains("0020"));
             app.OnUI(() => lockButton.PerformClick());
