@@ -33,22 +33,22 @@ namespace com.bratanix
 
 		private MenuStrip menuStrip1;
 		private ToolStripMenuItem αρχείοToolStripMenuItem;
-		private ToolStripMenuItem οToolStripMenuItem;
+		private ToolStripMenuItem παράμετροιToolStripMenuItem;
 		private ToolStripSeparator toolStripMenuItem1;
 		private ToolStripMenuItem έξοδοςToolStripMenuItem;
 		private Panel panel1;
 		private ToolStripMenuItem GeneralParamsToolStripMenuItem;
 		private ToolStripMenuItem αναφορέςToolStripMenuItem;
-		private ToolStripMenuItem toolStripMenuItem3;
-		private ToolStripMenuItem toolStripMenuItem2;
-		private ToolStripMenuItem περίToolStripMenuItem;
+		private ToolStripMenuItem είσοδοιΟχημάτωνToolStripMenuItem;
+		private ToolStripMenuItem ωριαίαΚατανομήToolStripMenuItem;
+		private ToolStripMenuItem βοήθειαToolStripMenuItem;
 		private ToolStripMenuItem simple1ToolStripMenuItem;
 		private ToolStripMenuItem diagram1ToolStripMenuItem;
 		private ToolStripMenuItem διάγραμμαΠίταToolStripMenuItem;
 		private ToolStripMenuItem απλήΜορφήToolStripMenuItem;
 		private ToolStripMenuItem διάγραμμαToolStripMenuItem;
 		private ToolStripMenuItem θέματαToolStripMenuItem;
-		private ToolStripMenuItem περίToolStripMenuItem1;
+		private ToolStripMenuItem περίToolStripMenuItem;
 		private ToolStripMenuItem εξαγωγήXMLToolStripMenuItem;
 		private ToolStripMenuItem εξαγωγήXMLToolStripMenuItem1;
 		private SaveFileDialog sfd;
@@ -56,7 +56,7 @@ namespace com.bratanix
 		private ToolStripMenuItem ημερήσιοΔιάγραμμαΟχημάτωνToolStripMenuItem;
 		private ToolStripMenuItem διάγραμμαToolStripMenuItem1;
 		private ToolStripMenuItem εξαγωγήXMLToolStripMenuItem2;
-		private ToolStripMenuItem toolStripMenuItem4;
+		private ToolStripMenuItem αργίεςToolStripMenuItem;
 		private ToolStripMenuItem επισκεψιμότηταToolStripMenuItem;
 		private ToolStripMenuItem διάγραμμαToolStripMenuItem2;
 		private ToolStripMenuItem εξαγωγήXMLToolStripMenuItem3;
@@ -251,7 +251,7 @@ namespace com.bratanix
 				wprm[i] = new WebIOParams(i, string.Format("{0}\\{1}", STR_iPark2, i));
 				wprm[i].Load();
 				wprm[i].SetOutputMasks(OutputMasks);
-				ToolStripItem item = οToolStripMenuItem.DropDownItems.Add(wprm[i].RoomName);
+				ToolStripItem item = παράμετροιToolStripMenuItem.DropDownItems.Add(wprm[i].RoomName);
 				item.Tag = wprm[i];
 				item.Click += paramsclick;
 				DisplayWebIO(wprm[i], i % 2 == 0 ? 0 : wprm[i - 1].Control.Width, top);
@@ -538,7 +538,7 @@ namespace com.bratanix
 			}
 		}
 
-		private void toolStripMenuItem4_Click(object sender, EventArgs e)
+		private void HolidaysToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			HolidayForm frm = new HolidayForm();
 			frm.ShowDialog();
@@ -1139,18 +1139,18 @@ namespace com.bratanix
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(iPark2Form));
 			this.menuStrip1 = new MenuStrip();
 			this.αρχείοToolStripMenuItem = new ToolStripMenuItem();
-			this.οToolStripMenuItem = new ToolStripMenuItem();
+			this.παράμετροιToolStripMenuItem = new ToolStripMenuItem();
 			this.GeneralParamsToolStripMenuItem = new ToolStripMenuItem();
-			this.toolStripMenuItem4 = new ToolStripMenuItem();
+			this.αργίεςToolStripMenuItem = new ToolStripMenuItem();
 			this.toolStripMenuItem1 = new ToolStripSeparator();
 			this.έξοδοςToolStripMenuItem = new ToolStripMenuItem();
 			this.αναφορέςToolStripMenuItem = new ToolStripMenuItem();
-			this.toolStripMenuItem3 = new ToolStripMenuItem();
+			this.είσοδοιΟχημάτωνToolStripMenuItem = new ToolStripMenuItem();
 			this.simple1ToolStripMenuItem = new ToolStripMenuItem();
 			this.diagram1ToolStripMenuItem = new ToolStripMenuItem();
 			this.διάγραμμαΠίταToolStripMenuItem = new ToolStripMenuItem();
 			this.εξαγωγήXMLToolStripMenuItem = new ToolStripMenuItem();
-			this.toolStripMenuItem2 = new ToolStripMenuItem();
+			this.ωριαίαΚατανομήToolStripMenuItem = new ToolStripMenuItem();
 			this.απλήΜορφήToolStripMenuItem = new ToolStripMenuItem();
 			this.διάγραμμαToolStripMenuItem = new ToolStripMenuItem();
 			this.εξαγωγήXMLToolStripMenuItem1 = new ToolStripMenuItem();
@@ -1169,9 +1169,9 @@ namespace com.bratanix
 			this.σύγκρισηΕπισκεψιμότηταςΜηνώνToolStripMenuItem = new ToolStripMenuItem();
 			this.διάγραμμαToolStripMenuItem5 = new ToolStripMenuItem();
 			this.εξαγωγήXMLToolStripMenuItem6 = new ToolStripMenuItem();
-			this.περίToolStripMenuItem = new ToolStripMenuItem();
+			this.βοήθειαToolStripMenuItem = new ToolStripMenuItem();
 			this.θέματαToolStripMenuItem = new ToolStripMenuItem();
-			this.περίToolStripMenuItem1 = new ToolStripMenuItem();
+			this.περίToolStripMenuItem = new ToolStripMenuItem();
 			this.panel1 = new Panel();
 			this.sfd = new SaveFileDialog();
 			this.timer1 = new System.Windows.Forms.Timer(this.components);
@@ -1183,7 +1183,7 @@ namespace com.bratanix
 			this.menuStrip1.Items.AddRange(new ToolStripItem[] {
 				this.αρχείοToolStripMenuItem,
 				this.αναφορέςToolStripMenuItem,
-				this.περίToolStripMenuItem});
+				this.βοήθειαToolStripMenuItem});
 			this.menuStrip1.Location = new System.Drawing.Point(0, 0);
 			this.menuStrip1.Name = "menuStrip1";
 			this.menuStrip1.Size = new System.Drawing.Size(284, 24);
@@ -1193,21 +1193,21 @@ namespace com.bratanix
 			// αρχείοToolStripMenuItem
 			// 
 			this.αρχείοToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
-				this.οToolStripMenuItem,
-				this.toolStripMenuItem4,
+				this.παράμετροιToolStripMenuItem,
+				this.αργίεςToolStripMenuItem,
 				this.toolStripMenuItem1,
 				this.έξοδοςToolStripMenuItem});
 			this.αρχείοToolStripMenuItem.Name = "αρχείοToolStripMenuItem";
 			this.αρχείοToolStripMenuItem.Size = new System.Drawing.Size(55, 20);
 			this.αρχείοToolStripMenuItem.Text = "Αρχείο";
 			// 
-			// οToolStripMenuItem
+			// παράμετροιToolStripMenuItem
 			// 
-			this.οToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
+			this.παράμετροιToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
 				this.GeneralParamsToolStripMenuItem});
-			this.οToolStripMenuItem.Name = "οToolStripMenuItem";
-			this.οToolStripMenuItem.Size = new System.Drawing.Size(139, 22);
-			this.οToolStripMenuItem.Text = "Παράμετροι";
+			this.παράμετροιToolStripMenuItem.Name = "παράμετροιToolStripMenuItem";
+			this.παράμετροιToolStripMenuItem.Size = new System.Drawing.Size(139, 22);
+			this.παράμετροιToolStripMenuItem.Text = "Παράμετροι";
 			// 
 			// GeneralParamsToolStripMenuItem
 			// 
@@ -1216,12 +1216,12 @@ namespace com.bratanix
 			this.GeneralParamsToolStripMenuItem.Text = "Γενικές Παράμετροι";
 			this.GeneralParamsToolStripMenuItem.Click += new EventHandler(this.GeneralParamsToolStripMenuItem_Click);
 			// 
-			// toolStripMenuItem4
+			// αργίεςToolStripMenuItem
 			// 
-			this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-			this.toolStripMenuItem4.Size = new System.Drawing.Size(139, 22);
-			this.toolStripMenuItem4.Text = "Αργίες";
-			this.toolStripMenuItem4.Click += new EventHandler(this.toolStripMenuItem4_Click);
+			this.αργίεςToolStripMenuItem.Name = "αργίεςToolStripMenuItem";
+			this.αργίεςToolStripMenuItem.Size = new System.Drawing.Size(139, 22);
+			this.αργίεςToolStripMenuItem.Text = "Αργίες";
+			this.αργίεςToolStripMenuItem.Click += new EventHandler(this.HolidaysToolStripMenuItem_Click);
 			// 
 			// toolStripMenuItem1
 			// 
@@ -1238,8 +1238,8 @@ namespace com.bratanix
 			// αναφορέςToolStripMenuItem
 			// 
 			this.αναφορέςToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
-				this.toolStripMenuItem3,
-				this.toolStripMenuItem2,
+				this.είσοδοιΟχημάτωνToolStripMenuItem,
+				this.ωριαίαΚατανομήToolStripMenuItem,
 				this.ημερήσιοΔιάγραμμαΟχημάτωνToolStripMenuItem,
 				this.επισκεψιμότηταToolStripMenuItem,
 				this.σύγκρισηΗμερώνToolStripMenuItem,
@@ -1249,16 +1249,16 @@ namespace com.bratanix
 			this.αναφορέςToolStripMenuItem.Size = new System.Drawing.Size(74, 20);
 			this.αναφορέςToolStripMenuItem.Text = "Αναφορές";
 			// 
-			// toolStripMenuItem3
+			// είσοδοιΟχημάτωνToolStripMenuItem
 			// 
-			this.toolStripMenuItem3.DropDownItems.AddRange(new ToolStripItem[] {
+			this.είσοδοιΟχημάτωνToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
 				this.simple1ToolStripMenuItem,
 				this.diagram1ToolStripMenuItem,
 				this.διάγραμμαΠίταToolStripMenuItem,
 				this.εξαγωγήXMLToolStripMenuItem});
-			this.toolStripMenuItem3.Name = "toolStripMenuItem3";
-			this.toolStripMenuItem3.Size = new System.Drawing.Size(275, 22);
-			this.toolStripMenuItem3.Text = "Είσοδοι οχημάτων";
+			this.είσοδοιΟχημάτωνToolStripMenuItem.Name = "είσοδοιΟχημάτωνToolStripMenuItem";
+			this.είσοδοιΟχημάτωνToolStripMenuItem.Size = new System.Drawing.Size(275, 22);
+			this.είσοδοιΟχημάτωνToolStripMenuItem.Text = "Είσοδοι οχημάτων";
 			// 
 			// simple1ToolStripMenuItem
 			// 
@@ -1288,15 +1288,15 @@ namespace com.bratanix
 			this.εξαγωγήXMLToolStripMenuItem.Text = "Εξαγωγή XML";
 			this.εξαγωγήXMLToolStripMenuItem.Click += new EventHandler(this.ToolStripMenuItem_Click);
 			// 
-			// toolStripMenuItem2
+			// ωριαίαΚατανομήToolStripMenuItem
 			// 
-			this.toolStripMenuItem2.DropDownItems.AddRange(new ToolStripItem[] {
+			this.ωριαίαΚατανομήToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
 				this.απλήΜορφήToolStripMenuItem,
 				this.διάγραμμαToolStripMenuItem,
 				this.εξαγωγήXMLToolStripMenuItem1});
-			this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-			this.toolStripMenuItem2.Size = new System.Drawing.Size(275, 22);
-			this.toolStripMenuItem2.Text = "Ωριαία κατανομή";
+			this.ωριαίαΚατανομήToolStripMenuItem.Name = "ωριαίαΚατανομήToolStripMenuItem";
+			this.ωριαίαΚατανομήToolStripMenuItem.Size = new System.Drawing.Size(275, 22);
+			this.ωριαίαΚατανομήToolStripMenuItem.Text = "Ωριαία κατανομή";
 			// 
 			// απλήΜορφήToolStripMenuItem
 			// 
@@ -1434,14 +1434,14 @@ namespace com.bratanix
 			this.εξαγωγήXMLToolStripMenuItem6.Text = "Εξαγωγή XML";
 			this.εξαγωγήXMLToolStripMenuItem6.Click += new EventHandler(this.ToolStripMenuItem_Click);
 			// 
-			// περίToolStripMenuItem
+			// βοήθειαToolStripMenuItem
 			// 
-			this.περίToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
+			this.βοήθειαToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
 				this.θέματαToolStripMenuItem,
-				this.περίToolStripMenuItem1});
-			this.περίToolStripMenuItem.Name = "περίToolStripMenuItem";
-			this.περίToolStripMenuItem.Size = new System.Drawing.Size(62, 20);
-			this.περίToolStripMenuItem.Text = "Βοήθεια";
+				this.περίToolStripMenuItem});
+			this.βοήθειαToolStripMenuItem.Name = "βοήθειαToolStripMenuItem";
+			this.βοήθειαToolStripMenuItem.Size = new System.Drawing.Size(62, 20);
+			this.βοήθειαToolStripMenuItem.Text = "Βοήθεια";
 			// 
 			// θέματαToolStripMenuItem
 			// 
@@ -1450,12 +1450,12 @@ namespace com.bratanix
 			this.θέματαToolStripMenuItem.Text = "Θέματα";
 			this.θέματαToolStripMenuItem.Click += new EventHandler(this.SubjectsToolStripMenuItem_Click);
 			// 
-			// περίToolStripMenuItem1
+			// περίToolStripMenuItem
 			// 
-			this.περίToolStripMenuItem1.Name = "περίToolStripMenuItem1";
-			this.περίToolStripMenuItem1.Size = new System.Drawing.Size(115, 22);
-			this.περίToolStripMenuItem1.Text = "Περί";
-			this.περίToolStripMenuItem1.Click += new EventHandler(this.aboutToolStripMenuItem_Click);
+			this.περίToolStripMenuItem.Name = "περίToolStripMenuItem";
+			this.περίToolStripMenuItem.Size = new System.Drawing.Size(115, 22);
+			this.περίToolStripMenuItem.Text = "Περί";
+			this.περίToolStripMenuItem.Click += new EventHandler(this.aboutToolStripMenuItem_Click);
 			// 
 			// panel1
 			// 

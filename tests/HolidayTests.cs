@@ -47,7 +47,7 @@ namespace com.bratanix.Tests
             app.Log(new DateTime(2021, 11, 10, 10, 0, 0), 1, 0, 2, 6);
             app.Log(new DateTime(2021, 11, 17, 10, 0, 0), 1, 0, 3, 9);
             app.Log(new DateTime(2021, 11, 18, 10, 0, 0), 1, 0, 1, 10);
-            HolidayForm frm = app.OpenDialog<HolidayForm>("toolStripMenuItem4");
+            HolidayForm frm = app.OpenDialog<HolidayForm>("αργίεςToolStripMenuItem");
             app.OnUI(() => {
                 AddHoliday(frm, new DateTime(2021, 11, 9), false);
                 AddHoliday(frm, new DateTime(2020, 11, 17), true);

@@ -159,7 +159,7 @@ namespace com.bratanix.Tests
         public void ParamFormEditsTheRunningSettings()
         {
             WebIOParams area = App.Area(1);
-            ToolStripItem item = App.Field<ToolStripMenuItem>(app.Form, "οToolStripMenuItem").DropDownItems[1];
+            ToolStripItem item = App.Field<ToolStripMenuItem>(app.Form, "παράμετροιToolStripMenuItem").DropDownItems[1];
             int[] map = (int[])area.In2Out.Clone();
             map[5] = 1;
             EditParams(item, p => ((WebIOParams)p).In2Out = map, "okButton");
