@@ -26,7 +26,7 @@ namespace com.bratanix
 		private readonly MainCommands Sql;
 		private bool LicenseOK;
 		private int LicenseError;
-		private DrawLabelDelegate dld;
+		private ShowMessageDelegate smd;
 		private readonly string OutDir;
 		private AboutBox1 abfrm;
 		private bool in_timer;
@@ -115,7 +115,7 @@ namespace com.bratanix
 			ac = new AsyncCallback(ReceiveFromUDP);
 			onidle = new EventHandler(Application_Idle);
 			Application.Idle += onidle;
-			InputStateChanged += new EventHandler<InputStateChangedEventArgs>(Form1_InputStateChanged);
+			InputStateChanged += new EventHandler<InputStateChangedEventArgs>(iPark2Form_InputStateChanged);
 		}
 
 		/// <summary>
@@ -158,11 +158,11 @@ namespace com.bratanix
 			}
 		}
 
-		private void DrawLabel(string s)
+		private void ShowMessage(string s)
 		{
 			if (InvokeRequired) {
-				if (dld == null) dld = new DrawLabelDelegate(DrawLabel);
-				Invoke(dld, new object[] { s });
+				if (smd == null) smd = new ShowMessageDelegate(ShowMessage);
+				Invoke(smd, new object[] { s });
 			} else MessageBox.Show(this, s, Properties.Resources.Attention);
 		}
 
@@ -171,7 +171,7 @@ namespace com.bratanix
 		/// no gate and is ignored. The panel light follows both edges, but counting and logging
 		/// happen only on the rising edge.
 		/// </summary>
-		private void Form1_InputStateChanged(object sender, InputStateChangedEventArgs e)
+		private void iPark2Form_InputStateChanged(object sender, InputStateChangedEventArgs e)
 		{
 			int gateidx = e.WebIOParams.In2Out[e.InputIndex];
 			if (gateidx <= 0) return;
@@ -240,7 +240,7 @@ namespace com.bratanix
 			EventHandler paramsclick = new EventHandler(Params_Click);
 			LicenseOK = NativeMethods.CheckLicense(ref LicenseError, STR_iPark2);
 			if (!LicenseOK) {
-				DrawLabel(Properties.Resources.LicenseError);
+				ShowMessage(Properties.Resources.LicenseError);
 				timer1_Tick(timer1, EventArgs.Empty);
 				timer1.Enabled = true;
 			}
@@ -308,7 +308,7 @@ namespace com.bratanix
 			try {
 				port.Open();
 			} catch {
-				DrawLabel(Properties.Resources.SerialError);
+				ShowMessage(Properties.Resources.SerialError);
 			}
 			return true;
 		}
@@ -467,7 +467,7 @@ namespace com.bratanix
 		/// take up to one Timeout period per thread. The serial port is closed only after all
 		/// threads have exited.
 		/// </summary>
-		private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+		private void iPark2Form_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			AbortThreads = true;
 			foreach (Thread t in threads)
@@ -1486,16 +1486,16 @@ namespace com.bratanix
 			this.MainMenuStrip = this.menuStrip1;
 			this.Name = "iPark2Form";
 			this.Text = STR_iPark2;
-			this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
+			this.FormClosing += new FormClosingEventHandler(this.iPark2Form_FormClosing);
 			this.menuStrip1.ResumeLayout(false);
 			this.menuStrip1.PerformLayout();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
 
-		private void Report1(string text, int type)
+		private void Report1(string title, int type)
 		{
-			if (rfrm1 == null) rfrm1 = new ReportForm1(text);
+			if (rfrm1 == null) rfrm1 = new ReportForm1(title);
 			if (rfrm1.ShowDialog(this) != DialogResult.OK) return;
 			int total = 0;
 			SQLiteCommand cmd = Sql.EntriesPerArea;
@@ -1698,8 +1698,8 @@ namespace com.bratanix
 							break;
 					}
 				}
-				update_group(prevs, node45, group45);
-				update_group(prevs, node67, group67);
+				UpdateGroup(prevs, node45, group45);
+				UpdateGroup(prevs, node67, group67);
 			}
 			if (outpath == null) outpath = fpath;
 			doc.Save(outpath);
@@ -1788,7 +1788,7 @@ namespace com.bratanix
 		/// surviving record. If gnode is null, each write fails and is ignored, and only prevs is
 		/// updated.
 		/// </summary>
-		private void update_group(Dictionary<int, int> prevs, XmlNode gnode, cTIMEREC data)
+		private void UpdateGroup(Dictionary<int, int> prevs, XmlNode gnode, cTIMEREC data)
 		{
 			if (prevs.ContainsKey(data.areaid)) {
 				int prev = prevs[data.areaid];
@@ -1845,6 +1845,6 @@ namespace com.bratanix
 			public string mrcv;
 		}
 
-		private delegate void DrawLabelDelegate(string s);
+		private delegate void ShowMessageDelegate(string s);
 	}
 }
