@@ -265,9 +265,9 @@ namespace com.bratanix
         {
             SavePort("Serial", Serial);
 
-            // Clears all 32 slots first so a sign removed from the dictionary leaves no stale
-            // entry behind; keys outside 1..32 are still written but never read back.
-            for (int i = 1; i <= 32; i++)
+            // Clears all MAXSCRID slots first so a sign removed from the dictionary leaves no
+            // stale entry behind; keys outside 1..MAXSCRID are still written but never read back.
+            for (int i = 1; i <= WebIOParams.MAXSCRID; i++)
                 SaveValue(string.Format("Acc{0}", i), null);
 
             StringBuilder sb;
@@ -298,8 +298,8 @@ namespace com.bratanix
 
             Accumulators = new Dictionary<int, List<WebIOParams>>();
 
-            // Only slots 1..32 are read, matching the range cleared in Save.
-            for (int i = 1; i <= 32; i++)
+            // Only slots 1..MAXSCRID are read, matching the range cleared in Save.
+            for (int i = 1; i <= WebIOParams.MAXSCRID; i++)
             {
                 string a = LoadString(string.Format("Acc{0}", i), string.Empty);
                 if (string.IsNullOrEmpty(a)) continue;
@@ -329,12 +329,12 @@ namespace com.bratanix
 
             }
 
-            // Defaults match the field initialisers: 0x30 is Fixed, 0x31 Proportional, 0x32
-            // Medium, 0x52 Red. Stored values outside the enums are cast without checking.
-            Wod = (WayOfDisplaying)(byte)LoadInt("WayOfDisplaying", 0x30);
-            Font = (ScrFont)(byte)LoadInt("ScreenFont", 0x31);
-            Brightness = (ScrBrightness)(byte)LoadInt("ScreenBrightness", 0x32);
-            Color = (ScrColor)(byte)LoadInt("ScreenColor", 0x52);
+            // Defaults match the field initialisers. Stored values outside the enums are cast
+            // without checking.
+            Wod = (WayOfDisplaying)LoadInt("WayOfDisplaying", (int)WayOfDisplaying.Fixed);
+            Font = (ScrFont)LoadInt("ScreenFont", (int)ScrFont.Proportional);
+            Brightness = (ScrBrightness)LoadInt("ScreenBrightness", (int)ScrBrightness.Medium);
+            Color = (ScrColor)LoadInt("ScreenColor", (int)ScrColor.Red);
         }
         #endregion
 

@@ -22,7 +22,7 @@ namespace com.bratanix
             for (int i = 0; i < 2; i++)
                 for (int j = 0; j < WebIOParams.INPUTS_PER_DEVICE; j++)
                     this.states[i, j] = InputState.Empty;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < GATES_PER_DEVICE; i++)
                 m_gates[i] = new Gate(i + 1, this.RegistryString + string.Format("\\Gates\\{0}", i));
             for (int i = 0; i < WebIOParams.INPUTS_PER_DEVICE; i++)
                 m_In2Out[i] = 0;
@@ -86,7 +86,7 @@ namespace com.bratanix
 
         int m_Id = 0;
         [Description("Κωδικός αριθμός πινακίδας αυτού του χώρου (0=χωρίς πινακίδα, 1-32)")]
-        [Category("Πινακίδα")]
+        [Category(CTG_SCR)]
         [DisplayName("ID πινακίδας")]
         [DefaultValue(0)]
         public int ScreenID
@@ -104,7 +104,7 @@ namespace com.bratanix
         }
 
         [Browsable(false)]
-        [Category("Χώρος")]
+        [Category(CTG_ROOM)]
         public int DisplayIndex
         {
             get
@@ -115,7 +115,7 @@ namespace com.bratanix
 
         int m_counter = 0;
         [Browsable(false)]
-        [Category("Χώρος")]
+        [Category(CTG_ROOM)]
         public int Counter
         {
             get
@@ -144,7 +144,7 @@ namespace com.bratanix
         }
         int m_capacity = 100;
         [DefaultValue(100)]
-        [Category("Χώρος")]
+        [Category(CTG_ROOM)]
         [DisplayName("Χωρητικότητα")]
         [Description("Πλήθος οχημάτων που μπορεί να δεχθεί ο χώρος")]
         public int Capacity
@@ -163,7 +163,7 @@ namespace com.bratanix
         }
         string m_roomname = null;
         [DisplayName("Όνομα")]
-        [Category("Χώρος")]
+        [Category(CTG_ROOM)]
         [Description("Περιγραφή χώρου")]
         public string RoomName
         {
@@ -190,7 +190,7 @@ namespace com.bratanix
             Password=LoadString("Password", string.Empty);
             Capacity = LoadInt("Capacity", WebIOParams.DEF_CAPACITY);
             RelayTimeout=LoadInt("RelayTimeout", DEF_RELAYTIMEOUT);
-            for (int i = 0; i < 6; i++) m_gates[i].Load();
+            for (int i = 0; i < GATES_PER_DEVICE; i++) m_gates[i].Load();
             m_In2Out = LoadIn2Out();
             // ScreenID is loaded last, so DisplayCounter from the Counter setter above still runs
             // with the previous ScreenID.
@@ -232,7 +232,7 @@ namespace com.bratanix
             SaveValue("Password", Password);
             SaveValue("Capacity", Capacity);
             SaveValue("RelayTimeout", RelayTimeout);
-            for (int i = 0; i < 6; i++) m_gates[i].Save();
+            for (int i = 0; i < GATES_PER_DEVICE; i++) m_gates[i].Save();
             SaveValue("In2Out", In2OutAsSoap());
             SaveValue("ScreenID", ScreenID);
         }
@@ -267,7 +267,7 @@ namespace com.bratanix
             si.RelayTimeout = RelayTimeout;
             // The gates and the In2Out entries are copied one by one into the clone's own arrays.
             // This assumes In2Out holds at least INPUTS_PER_DEVICE entries.
-            for (int i = 0; i < 6; i++) si.Gates[i] = Gates[i].Clone() as Gate;
+            for (int i = 0; i < GATES_PER_DEVICE; i++) si.Gates[i] = Gates[i].Clone() as Gate;
             for (int i = 0; i < WebIOParams.INPUTS_PER_DEVICE; i++)
                 si.In2Out[i] = this.In2Out[i];
             si.ScreenID = ScreenID;
@@ -275,7 +275,7 @@ namespace com.bratanix
         }
 
         [DisplayName("Διεύθυνση IP")]
-        [Category("Επικοινωνία")]
+        [Category(CTG_COMM)]
         [Description("Διεύθυνση IP της συσκευής")]
         public string IPText
         {
@@ -310,7 +310,7 @@ namespace com.bratanix
         int m_port = DEF_PORT;
         [DefaultValue(DEF_PORT)]
         [DisplayName("Θύρα")]
-        [Category("Επικοινωνία")]
+        [Category(CTG_COMM)]
         [Description("Θύρα UDP της συσκευής")]
         public int Port
         {
@@ -329,7 +329,7 @@ namespace com.bratanix
 
         private const int MIN_TIMEOUT = 100;
 
-        [Category("Διάφορα")]
+        [Category(CTG_MISC)]
         [Description("Ελάχιστος χρόνος μεταξύ δύο ελέγχων κατάστασης (σε msec)")]
         [DisplayName("Χρόνος ελέγχου")]
         [DefaultValue(MIN_TIMEOUT)]
@@ -353,7 +353,7 @@ namespace com.bratanix
         [Description("Ο χρόνος που μεσολαβεί μεταξύ του ανοίγματος και του κλεισίματος του relay")]
         [DefaultValue(DEF_RELAYTIMEOUT)]
         [DisplayName("Χρόνος σήματος relay")]
-        [Category("Διάφορα")]
+        [Category(CTG_MISC)]
         public int RelayTimeout
         {
             get
@@ -368,7 +368,7 @@ namespace com.bratanix
             }
         }
         string m_password = string.Empty;
-        [Category("Διάφορα")]
+        [Category(CTG_MISC)]
         [DisplayName("Κωδικός συσκευής")]
         [DefaultValue("")]
         [Description("Κωδικός συσκευής")]
@@ -398,10 +398,10 @@ namespace com.bratanix
                 m_gates = value;
             }
         }
-        Gate[] m_gates = new Gate[6];
+        Gate[] m_gates = new Gate[GATES_PER_DEVICE];
 
         [Editor(typeof(GateEditor), typeof(System.Drawing.Design.UITypeEditor))]
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [Description("Πύλη 1")]
         [DisplayName("Πύλη 1")]
         public Gate Gate0
@@ -416,7 +416,7 @@ namespace com.bratanix
             }
         }
         [Description("Πύλη 2")]
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [Editor(typeof(GateEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [DisplayName("Πύλη 2")]
         public Gate Gate1
@@ -430,7 +430,7 @@ namespace com.bratanix
                 m_gates[1] = value;
             }
         }
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [Editor(typeof(GateEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [Description("Πύλη 3")]
         [DisplayName("Πύλη 3")]
@@ -445,7 +445,7 @@ namespace com.bratanix
                 m_gates[2] = value;
             }
         }
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [DisplayName("Πύλη 4")]
         [Editor(typeof(GateEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [Description("Πύλη 4")]
@@ -461,7 +461,7 @@ namespace com.bratanix
             }
         }
         [Editor(typeof(GateEditor), typeof(System.Drawing.Design.UITypeEditor))]
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [DisplayName("Εικονική είσοδος")]
         [Description("Εικονική είσοδος")]
         public Gate Gate4
@@ -476,7 +476,7 @@ namespace com.bratanix
             }
         }
         [Description("Εικονική έξοδος")]
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [DisplayName("Εικονική έξοδος")]
         [Editor(typeof(GateEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public Gate Gate5
@@ -497,7 +497,7 @@ namespace com.bratanix
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [Editor(typeof(In2OutEditor), typeof(System.Drawing.Design.UITypeEditor))]
-        [Category("Πύλες")]
+        [Category(CTG_GATES)]
         [DisplayName("Αντιστοίχιση αισθητήρων σε πύλες")]
         [Description("Αντιστοίχιση αισθητήρων σε πύλες")]
         public int[] In2Out
@@ -665,7 +665,7 @@ namespace com.bratanix
             {
                 // Only indexes 1 to 4 save and load Name, Entrance and Group. The virtual gates
                 // keep the values set in their constructor.
-                if (idx > 0 && idx <= 4)
+                if (idx > 0 && idx <= REAL_GATES_PER_DEVICE)
                 {
                     Name = LoadString("Name", string.Empty);
                     Entrance = LoadBoolean("Entrance", false);
@@ -675,7 +675,7 @@ namespace com.bratanix
             }
             public override void Save()
             {
-                if (idx > 0 && idx <= 4)
+                if (idx > 0 && idx <= REAL_GATES_PER_DEVICE)
                 {
                     SaveValue("Name", Name);
                     SaveValue("Entrance", Entrance);

@@ -438,7 +438,7 @@ namespace com.bratanix
 				}
 				// Only the 12 inputs covered by three nibbles are checked. The event is raised on
 				// both edges. The handler decides which edge counts.
-				for (int i = 0; i < 12; i++) {
+				for (int i = 0; i < WebIOParams.INPUTS_PER_DEVICE; i++) {
 					if (wprm.states[0, i].State != wprm.states[1, i].State)
 						OnInputStateChanged(new InputStateChangedEventArgs(wprm, i, wprm.states[0, i], wprm.states[1, i]));
 				}
@@ -589,7 +589,7 @@ namespace com.bratanix
 				DateTime to = from;
 				// This is the last day of ToMonth. For ToMonth 12 it is 1 January of the next year
 				// minus one day, which is 31 December.
-				DateTime last = new DateTime(rfrm7.GetYear(y) + (rfrm7.ToMonth < 12 ? 0 : 1), rfrm7.ToMonth < 12 ? rfrm7.ToMonth + 1 : 1, 1) - new TimeSpan(1, 0, 0, 0);
+				DateTime last = new DateTime(rfrm7.GetYear(y) + (rfrm7.ToMonth < 12 ? 0 : 1), rfrm7.ToMonth < 12 ? rfrm7.ToMonth + 1 : 1, 1) - OneDay;
 				from += rfrm7.From;
 				to += rfrm7.To;
 				total = count = 0;
