@@ -192,7 +192,7 @@ namespace com.bratanix
                     ret.Add(a.Key);
 
             if (ret.Count > 0)
-                return ret.ToArray<int>();
+                return ret.ToArray();
 
             return null;
         }
@@ -228,10 +228,10 @@ namespace com.bratanix
                 // gives '2'), then the display mode, font and brightness bytes; screen ids above
                 // 10 yield non-digit characters.
                 msg.AppendFormat("\u001B{0}{1}{2}{3}",
-                    (char)((int)(screenid - 1) + 48),
-                    (char)(byte)Wod,
-                    (char)(byte)Font,
-                    (char)(byte)Brightness
+                    (char)(screenid - 1 + '0'),
+                    (char)Wod,
+                    (char)Font,
+                    (char)Brightness
                     );
 
                 // Shows "FULL" when the zones are at or over capacity, otherwise the remaining
@@ -242,12 +242,12 @@ namespace com.bratanix
                 // Every text character is preceded by the colour byte, so "0083" in red becomes
                 // "R0R0R8R3".
                 foreach (char s in leftPad)
-                    msg.AppendFormat("{0}{1}", (char)(byte)Color, s);
+                    msg.AppendFormat("{0}{1}", (char)Color, s);
 
-                msg.AppendFormat("\r");
+                msg.Append('\r');
 
                 // All bytes in the message are below 128, so ASCII encoding keeps them unchanged.
-                byte[] c = UTF8Encoding.ASCII.GetBytes(msg.ToString());
+                byte[] c = Encoding.ASCII.GetBytes(msg.ToString());
 
 
                 // Write errors, such as a closed or missing port, are swallowed so a failing sign
@@ -286,10 +286,10 @@ namespace com.bratanix
                 SaveValue(string.Format("Acc{0}", a.Key), sb == null ? string.Empty : sb.ToString());
             }
 
-            SaveValue("WayOfDisplaying", (int)(byte)Wod);
-            SaveValue("ScreenFont", (int)(byte)Font);
-            SaveValue("ScreenBrightness", (int)(byte)Brightness);
-            SaveValue("ScreenColor", (int)(byte)Color);
+            SaveValue("WayOfDisplaying", (int)Wod);
+            SaveValue("ScreenFont", (int)Font);
+            SaveValue("ScreenBrightness", (int)Brightness);
+            SaveValue("ScreenColor", (int)Color);
         }
 
         public override void Load()
@@ -303,9 +303,9 @@ namespace com.bratanix
             {
                 string a = LoadString(string.Format("Acc{0}", i), string.Empty);
                 if (string.IsNullOrEmpty(a)) continue;
-                string[] proccessed = a.Split(' ');
+                string[] indexes = a.Split(' ');
                 List<WebIOParams> acc = null;
-                foreach (var p in proccessed)
+                foreach (var p in indexes)
                 {
                     int displayindex;
                     // Tokens that are not numbers, including the empty ones left by double spaces,
@@ -360,7 +360,7 @@ namespace com.bratanix
             {
                 // Copies each list so edits to the clone's lists do not change this instance; the
                 // WebIOParams entries themselves are shared.
-                List<WebIOParams> ios = a.Value.ToList<WebIOParams>();
+                List<WebIOParams> ios = a.Value.ToList();
                 acc.Add(a.Key, ios);
             }
 

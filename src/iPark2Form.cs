@@ -206,7 +206,7 @@ namespace com.bratanix
 			// The polling threads and the UI thread share this command, so its parameters are
 			// set and run under its lock.
 			lock (cmd) {
-				prm["LOGDATETIME"].Value = DateTime.Now.ToLocalTime();
+				prm["LOGDATETIME"].Value = DateTime.Now;
 				prm["AREAID"].Value = wprm.DisplayIndex;
 				prm["SENSORID"].Value = iidx;
 				prm["GATEIDX"].Value = g == null ? 0 : g.Index;
