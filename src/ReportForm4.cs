@@ -93,7 +93,7 @@ namespace com.bratanix {
          OKButtonState();
       }
 
-      private void checkBox1_CheckedChanged(object sender, EventArgs e) {
+      private void Day_CheckedChanged(object sender, EventArgs e) {
          OKButtonState();
       }
       /// <summary>
@@ -363,7 +363,7 @@ namespace com.bratanix {
           Su.TabIndex = 6;
           Su.Text = "ΚΥ";
           Su.UseVisualStyleBackColor = true;
-          Su.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          Su.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // Sa
           // 
@@ -376,7 +376,7 @@ namespace com.bratanix {
           Sa.TabIndex = 5;
           Sa.Text = "ΣΑ";
           Sa.UseVisualStyleBackColor = true;
-          Sa.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          Sa.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // Fr
           // 
@@ -389,7 +389,7 @@ namespace com.bratanix {
           Fr.TabIndex = 4;
           Fr.Text = "ΠΑ";
           Fr.UseVisualStyleBackColor = true;
-          Fr.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          Fr.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // Th
           // 
@@ -402,7 +402,7 @@ namespace com.bratanix {
           Th.TabIndex = 3;
           Th.Text = "ΠΕ";
           Th.UseVisualStyleBackColor = true;
-          Th.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          Th.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // We
           // 
@@ -415,7 +415,7 @@ namespace com.bratanix {
           We.TabIndex = 2;
           We.Text = "ΤΕ";
           We.UseVisualStyleBackColor = true;
-          We.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          We.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // Tu
           // 
@@ -428,7 +428,7 @@ namespace com.bratanix {
           Tu.TabIndex = 1;
           Tu.Text = "ΤΡ";
           Tu.UseVisualStyleBackColor = true;
-          Tu.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          Tu.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // Mo
           // 
@@ -441,7 +441,7 @@ namespace com.bratanix {
           Mo.TabIndex = 0;
           Mo.Text = "ΔΕ";
           Mo.UseVisualStyleBackColor = true;
-          Mo.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+          Mo.CheckedChanged += new System.EventHandler(this.Day_CheckedChanged);
           // 
           // label6
           // 
