@@ -34,7 +34,7 @@ namespace com.bratanix
 		private MenuStrip menuStrip1;
 		private ToolStripMenuItem αρχείοToolStripMenuItem;
 		private ToolStripMenuItem παράμετροιToolStripMenuItem;
-		private ToolStripSeparator toolStripMenuItem1;
+		private ToolStripSeparator toolStripSeparator1;
 		private ToolStripMenuItem έξοδοςToolStripMenuItem;
 		private Panel panel1;
 		private ToolStripMenuItem GeneralParamsToolStripMenuItem;
@@ -1142,7 +1142,7 @@ namespace com.bratanix
 			this.παράμετροιToolStripMenuItem = new ToolStripMenuItem();
 			this.GeneralParamsToolStripMenuItem = new ToolStripMenuItem();
 			this.αργίεςToolStripMenuItem = new ToolStripMenuItem();
-			this.toolStripMenuItem1 = new ToolStripSeparator();
+			this.toolStripSeparator1 = new ToolStripSeparator();
 			this.έξοδοςToolStripMenuItem = new ToolStripMenuItem();
 			this.αναφορέςToolStripMenuItem = new ToolStripMenuItem();
 			this.είσοδοιΟχημάτωνToolStripMenuItem = new ToolStripMenuItem();
@@ -1195,7 +1195,7 @@ namespace com.bratanix
 			this.αρχείοToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
 				this.παράμετροιToolStripMenuItem,
 				this.αργίεςToolStripMenuItem,
-				this.toolStripMenuItem1,
+				this.toolStripSeparator1,
 				this.έξοδοςToolStripMenuItem});
 			this.αρχείοToolStripMenuItem.Name = "αρχείοToolStripMenuItem";
 			this.αρχείοToolStripMenuItem.Size = new System.Drawing.Size(55, 20);
@@ -1223,10 +1223,10 @@ namespace com.bratanix
 			this.αργίεςToolStripMenuItem.Text = "Αργίες";
 			this.αργίεςToolStripMenuItem.Click += new EventHandler(this.HolidaysToolStripMenuItem_Click);
 			// 
-			// toolStripMenuItem1
+			// toolStripSeparator1
 			// 
-			this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-			this.toolStripMenuItem1.Size = new System.Drawing.Size(136, 6);
+			this.toolStripSeparator1.Name = "toolStripSeparator1";
+			this.toolStripSeparator1.Size = new System.Drawing.Size(136, 6);
 			// 
 			// έξοδοςToolStripMenuItem
 			// 
